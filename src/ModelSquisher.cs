@@ -71,7 +71,7 @@ public class ModelSquisher : MonoBehaviour
 					float xChange = (defaultLocalScale.x - t * (defaultLocalScale.x - squishedSize));
 					newScale.x = xChange;
 				} else {
-					float yChange = (defaultLocalScale.y - t * (defaultLocalScale.x - squishedSize));
+					float yChange = (defaultLocalScale.y - t * (defaultLocalScale.y - squishedSize));
 					newScale.y = yChange;
 				}
 				squishedModel.transform.localScale = newScale;
