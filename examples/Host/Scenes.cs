@@ -75,7 +75,9 @@ public static class Scenes
 		Add<LevelLoaderCursor>(Make("picker cursor", Vector3.zero));
 		GameObject entry = Make("level1 entry", Vector3.zero);
 		Add<SphereCollider>(entry).isTrigger = true;
-		Add<Highlightable>(entry).highlightableRenderers = new[] { Add<Renderer>(entry) };
+		Renderer look = Add<Renderer>(entry);
+		look.material.color = new Color(0.4f, 0.4f, 0.8f);
+		Add<Highlightable>(entry).highlightableRenderers = new[] { look };
 		LevelLoaderClickable clickable = Add<LevelLoaderClickable>(entry);
 		clickable.levelName = "level1";
 		clickable.starRenderers = Stars(entry, 3);
@@ -264,7 +266,9 @@ public static class Scenes
 		kitten.damageColors = new[] { new Color(1, 0.3f, 0.3f) };
 		kitten.deathEffect = poof;
 		Get<ModelSquisher>(go).squishedModel = model;
-		Get<Highlightable>(go).highlightableRenderers = new[] { Add<Renderer>(model) };
+		Renderer fur = Add<Renderer>(model);
+		fur.material.color = new Color(1, 0.6f, 0.2f);
+		Get<Highlightable>(go).highlightableRenderers = new[] { fur };
 		KittenAnimations anims = Add<KittenAnimations>(go);
 		anims.kittenModel = model;
 		anims.idleAnimName = "kitten idle";
