@@ -147,14 +147,10 @@ public class ModelSquisher : MonoBehaviour
 		//Check if we are already squishing
 		if (IsSquishing ())
 			return;
-		//Check if we can squish
-		if (GameManager.Singleton ().CanAddSquish ())
-			GameManager.Singleton ().AddSquish ();
-		else
-			return;
-		// With this set, Update calls StartUnsquish once the squash completes.
-		isAutoSquish = true;
+		// StartSquishFromPosition counts the squish against the cap.
 		StartSquishFromObject (aGameObject);
+		// With this set, Update calls StartUnsquish once the squash completes.
+		isAutoSquish = IsSquishing ();
 	}
 
 

@@ -20,8 +20,9 @@ public class TriggeredMover : MonoBehaviour
 		{
 			Vector3 moveDir = (goalPos - this.transform.position);
 			Vector3 moveDirForFrame = ((moveDir.normalized * this.moveSpeed) * Time.deltaTime);
-			// When one frame's step would pass the goal, the object lands exactly on it and stops.
-			if (!(moveDirForFrame.magnitude < moveDir.magnitude))
+			// When one frame's step would reach or pass the goal, the object lands exactly on it and
+			// stops.
+			if (!((this.moveSpeed * Time.deltaTime) < moveDir.magnitude))
 			{
 				this.transform.position = goalPos;
 				yield break;

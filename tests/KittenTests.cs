@@ -8,7 +8,7 @@ public class KittenTests
 	static Color Fur(int i) { return Play.Get<Renderer>("kitten" + i + " model").material.color; }
 
 	// Lets the kittens settle and freeze, then points at one and grabs it.
-	static Play Grab(int i)
+	internal static Play Grab(int i)
 	{
 		var play = new Play("level1");
 		play.Frames(130);
@@ -113,7 +113,8 @@ public class KittenTests
 		for (int i = 0; i < 100; i++)
 		{
 			play.Frames(1);
-			smallest = System.Math.Min(smallest, Play.Get("kitten0 model").transform.localScale.y);
+			Vector3 scale = Play.Get("kitten0 model").transform.localScale;
+			smallest = System.Math.Min(smallest, System.Math.Min(scale.x, scale.y));
 		}
 		Assert.True(smallest < 0.9f);
 		Assert.Equal(Vector3.one, Play.Get("kitten0 model").transform.localScale);

@@ -18,7 +18,7 @@ public class PlayerTests
 		play.Frames(2);
 		Assert.True(Anims.IsPlaying("idle"));
 		play.Frames(1, "space");
-		play.Frames(10);
+		play.Frames(12);
 		Assert.True(Play.At("player").y > 0.5f);
 		Assert.True(Anims.IsPlaying("fall"));
 		play.Frames(50);

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal static readonly List<GameObject> objects = new List<GameObject>();
+		public static readonly List<GameObject> objects = new List<GameObject>();
 		static List<Routine> routines = new List<Routine>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static readonly List<Object> doomed = new List<Object>();
