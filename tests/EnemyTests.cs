@@ -14,6 +14,18 @@ public class EnemyTests
 		return play;
 	}
 
+	// Grabs a kitten, wakes the enemies and stands left of the tank, aiming level.
+	static Play ReadyToThrow(int kitten)
+	{
+		var play = KittenTests.Grab(kitten);
+		Move("player", new Vector3(19, 0, 0));
+		play.Frames(20);
+		Move("player", new Vector3(17, 0, 0));
+		play.Frames(60);
+		play.Aim(new Vector3(24, 0.6f, 0));
+		return play;
+	}
+
 	[Fact]
 	public void ButtonPlaysItsSoundRecoloursAndMovesTheGateToItsGoal()
 	{
@@ -63,17 +75,27 @@ public class EnemyTests
 	[Fact]
 	public void HeavyThrownKittenKillsTheTankInOneHitAndTheDoorCountsIt()
 	{
-		var play = KittenTests.Grab(2);
-		Move("player", new Vector3(19, 0, 0));
-		play.Frames(20);
-		Move("player", new Vector3(17, 0, 0));
-		play.Frames(60);
-		play.Aim(new Vector3(24, 0.6f, 0));
+		var play = ReadyToThrow(2);
 		play.Frames(1, "mouse0");
 		play.Frames(25);
 		Assert.False(Play.Get("tank"));
 		Assert.Single(Engine.objects.FindAll(o => o.name == "tank wreck(Clone)"));
 		Assert.True(play.Printed("door count \"1\""));
+	}
+
+	[Fact]
+	public void LightThrownKittenHurtsTheFlyerOnce()
+	{
+		var play = ReadyToThrow(0);
+		FlyingEnemyController flyer = Play.Get<FlyingEnemyController>("flyer");
+		flyer.canMove = false;
+		flyer.rigidbody.velocity = Vector3.zero;
+		Move("flyer", new Vector3(23, 2.6f, 0));
+		play.Frames(1, "mouse0");
+		play.Frames(25);
+		Assert.True(play.Printed("sound: flyer hurt"));
+		Assert.True(Play.Get<Animation>("flyer model").IsPlaying("health 1"));
+		Assert.True(flyer);
 	}
 
 	[Fact]
