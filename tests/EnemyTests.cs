@@ -3,13 +3,11 @@ using Xunit;
 
 public class EnemyTests
 {
-	static void Move(string name, Vector3 to) { Play.Get(name).transform.position = to; }
-
 	// Brings the player into the spawner and lets the enemies wake up.
-	static Play Spawned()
+	internal static Play Spawned()
 	{
 		var play = new Play("level1");
-		Move("player", new Vector3(19, 0, 0));
+		Play.Move("player", new Vector3(19, 0, 0));
 		play.Frames(30);
 		return play;
 	}
@@ -18,9 +16,9 @@ public class EnemyTests
 	static Play ReadyToThrow(int kitten)
 	{
 		var play = KittenTests.Grab(kitten);
-		Move("player", new Vector3(19, 0, 0));
+		Play.Move("player", new Vector3(19, 0, 0));
 		play.Frames(20);
-		Move("player", new Vector3(17, 0, 0));
+		Play.Move("player", new Vector3(17, 0, 0));
 		play.Frames(60);
 		play.Aim(new Vector3(24, 0.6f, 0));
 		return play;
@@ -30,7 +28,7 @@ public class EnemyTests
 	public void ButtonPlaysItsSoundRecoloursAndMovesTheGateToItsGoal()
 	{
 		var play = new Play("level1");
-		Move("player", new Vector3(10, 0, 0));
+		Play.Move("player", new Vector3(10, 0, 0));
 		play.Frames(2);
 		Assert.True(play.Printed("sound: button click"));
 		Assert.Equal(new Color(0, 1, 0), Play.Get<Renderer>("button").material.color);
@@ -46,7 +44,7 @@ public class EnemyTests
 		var play = new Play("level1");
 		play.Frames(1);
 		Assert.Equal(501, Play.At("tank").y);
-		Move("player", new Vector3(19, 0, 0));
+		Play.Move("player", new Vector3(19, 0, 0));
 		play.Frames(2);
 		Assert.Equal(1, Play.At("tank").y);
 		Assert.True(play.Printed("sound: spawn horn"));
@@ -90,7 +88,7 @@ public class EnemyTests
 		FlyingEnemyController flyer = Play.Get<FlyingEnemyController>("flyer");
 		flyer.canMove = false;
 		flyer.rigidbody.velocity = Vector3.zero;
-		Move("flyer", new Vector3(23, 2.6f, 0));
+		Play.Move("flyer", new Vector3(23, 2.6f, 0));
 		play.Frames(1, "mouse0");
 		play.Frames(25);
 		Assert.True(play.Printed("sound: flyer hurt"));

@@ -4,7 +4,7 @@ using Xunit;
 
 public class KittenTests
 {
-	static Kitten K(int i) { return Play.Get<Kitten>("kitten" + i); }
+	internal static Kitten K(int i) { return Play.Get<Kitten>("kitten" + i); }
 	static Color Fur(int i) { return Play.Get<Renderer>("kitten" + i + " model").material.color; }
 
 	// Lets the kittens settle and freeze, then points at one and grabs it.

@@ -45,5 +45,6 @@ public class Play
 	public static GameObject Get(string name) { return Scenes.named[name]; }
 	public static T Get<T>(string name) where T : Component { return (T)Scenes.named[name].GetComponent(typeof(T)); }
 	public static Vector3 At(string name) { return Scenes.named[name].transform.position; }
+	public static void Move(string name, Vector3 to) { Scenes.named[name].transform.position = to; }
 	public bool Printed(string text) { return output.ToString().Contains(text); }
 }

@@ -5,7 +5,6 @@ using Xunit;
 
 public class RuleTests
 {
-	static Kitten K(int i) { return Play.Get<Kitten>("kitten" + i); }
 	static Vector3 Scale(int i) { return Play.Get("kitten" + i + " model").transform.localScale; }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.001f, expected + " " + actual); }
 
@@ -26,7 +25,7 @@ public class RuleTests
 		manager.lastCatSoundTime = Time.time - 1.2f;
 		Assert.False(manager.CanPlayCatSound());
 		play.Frames(1);
-		K(0).Die();
+		KittenTests.K(0).Die();
 		manager.lastCatSoundTime = Time.time - 1.2f;
 		Assert.False(manager.CanPlayCatSound());
 	}
@@ -35,11 +34,11 @@ public class RuleTests
 	public void KittensTouchingInACycleAreGroundedThroughEachOtherOnce()
 	{
 		var play = new Play("level1");
-		Play.Get("kitten0").transform.position = new Vector3(-4, 0.5f, 0);
-		Play.Get("kitten1").transform.position = new Vector3(-3, 0.5f, 0);
-		Play.Get("kitten2").transform.position = new Vector3(-3.5f, 1.4f, 0);
+		Play.Move("kitten0", new Vector3(-4, 0.5f, 0));
+		Play.Move("kitten1", new Vector3(-3, 0.5f, 0));
+		Play.Move("kitten2", new Vector3(-3.5f, 1.4f, 0));
 		play.Frames(130);
-		Assert.All(Enumerable.Range(0, 3), i => Assert.True(K(i).IsGrounded() && K(i).rigidbody.isKinematic));
+		Assert.All(Enumerable.Range(0, 3), i => Assert.True(KittenTests.K(i).IsGrounded() && KittenTests.K(i).rigidbody.isKinematic));
 	}
 
 	[Fact]
@@ -51,10 +50,10 @@ public class RuleTests
 		play.Frames(15);
 		Assert.Equal(new Vector3(0.5f, 1, 1), Scale(1));
 
-		Play.Get("player").transform.position = Play.At("kitten0") + new Vector3(0, 0.55f, 0);
+		Play.Move("player", Play.At("kitten0") + new Vector3(0, 0.55f, 0));
 		play.Frames(30);
 		Assert.Equal(new Vector3(1, 0.5f, 1), Scale(0));
-		Play.Get("player").transform.position = new Vector3(0, 0, 0);
+		Play.Move("player", new Vector3(0, 0, 0));
 		play.Frames(15);
 		Assert.Equal(Vector3.one, Scale(0));
 	}
@@ -63,12 +62,12 @@ public class RuleTests
 	public void EquallyNearKittensLeaveTheFirstFoundHighlighted()
 	{
 		var play = new Play("level1");
-		Play.Get("kitten0").transform.position = new Vector3(-2, 0.5f, 0);
-		Play.Get("kitten1").transform.position = new Vector3(2, 0.5f, 0);
-		Play.Get("kitten2").transform.position = new Vector3(-9, 0.5f, 0);
+		Play.Move("kitten0", new Vector3(-2, 0.5f, 0));
+		Play.Move("kitten1", new Vector3(2, 0.5f, 0));
+		Play.Move("kitten2", new Vector3(-9, 0.5f, 0));
 		play.Aim(new Vector3(0, 8, 0));
 		play.Frames(130);
-		Assert.Equal(K(0), Play.Get<PlayerCursor>("cursor").NearestKitten());
+		Assert.Equal(KittenTests.K(0), Play.Get<PlayerCursor>("cursor").NearestKitten());
 	}
 
 	[Fact]
@@ -79,13 +78,13 @@ public class RuleTests
 		AimPreviewArc arc = Play.Get<AimPreviewArc>("player");
 		GameObject[] dots = (GameObject[])typeof(AimPreviewArc).GetField("aimDots", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(arc);
 		Vector3 hands = Play.At("hands");
-		arc.ActivateForKitten(K(0));
+		arc.ActivateForKitten(KittenTests.K(0));
 		arc.UpdateForThrowVelocity(new Vector3(10, 5, 0));
 		Near(hands + new Vector3(1 - 0.015f * 0.894f, 0.4f, 0), dots[0].transform.position);
 		arc.UpdateForThrowVelocity(new Vector3(-10, 5, 0));
 		Near(hands + new Vector3(-1 + 0.003f, 0.4f, 0), dots[0].transform.position);
 		arc.Deactivate();
-		arc.ActivateForKitten(K(2));
+		arc.ActivateForKitten(KittenTests.K(2));
 		arc.UpdateForThrowVelocity(new Vector3(-10, 5, 0));
 		Near(hands + new Vector3(-1 + 0.003f, 0.2f, 0), dots[0].transform.position);
 	}
@@ -118,7 +117,7 @@ public class RuleTests
 	public void LevelEndKeepsABetterSavedCount()
 	{
 		var play = new Play("level1", savedStars: 3);
-		Play.Get("player").transform.position = new Vector3(36, 0, 0);
+		Play.Move("player", new Vector3(36, 0, 0));
 		play.Frames(3);
 		Assert.Equal(3, PlayerPrefs.GetInt("level1"));
 	}
@@ -142,9 +141,8 @@ public class RuleTests
 	[Fact]
 	public void FlyerKeepsItsCourseWithinReachThenTurnsBackAndHoldsItsHeight()
 	{
-		var play = new Play("level1");
-		Play.Get("player").transform.position = new Vector3(19, 0, 0);
-		play.Frames(40);
+		var play = EnemyTests.Spawned();
+		play.Frames(10);
 		float x = Play.At("flyer").x;
 		play.Frames(20);
 		Assert.True(Play.At("flyer").x > x);
