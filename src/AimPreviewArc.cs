@@ -104,7 +104,8 @@ public class AimPreviewArc : MonoBehaviour
 					;
 					float dragOffset = ((((0.5f * this.dragFactor) * normX) * time) * time);
 					// For positive x, drag pulls x back toward zero only while x still exceeds the
-					// drag; for zero or negative x, the drag is added when x lies below it.
+					// drag; for zero or negative x, the drag is added only while x lies below its
+					// negative.
 					if (!(xPos <= 0))
 					{
 						if (!(xPos <= dragOffset))
@@ -115,7 +116,7 @@ public class AimPreviewArc : MonoBehaviour
 					}
 					else
 					{
-						if (!(xPos >= dragOffset))
+						if (!(xPos >= -dragOffset))
 						{
 							xPos = (xPos + dragOffset);
 						}

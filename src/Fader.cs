@@ -64,7 +64,7 @@ public class Fader : MonoBehaviour
 				this.isFadingIn = false;
 				this.isFadingOut = false;
 			}
-			else
+			// The in-progress and the final opacity are both written.
 			{
 				Renderer[] tempArray1 = this.fadableRenderers;
 				int tlen1 = tempArray1.Length;

@@ -195,11 +195,11 @@ public class FlyingEnemyController : MonoBehaviour
 						}
 						;
 						float yMove = (yMoveDir * this.speed);
-						// If speed exceeds the remaining vertical offset, the move uses the offset
-						// itself.
-						if (!(Mathf.Abs(yMove) <= Mathf.Abs(targetOffset.y)))
+						// If speed exceeds the remaining gap to the desired height, the move uses the
+						// gap itself.
+						if (!(Mathf.Abs(yMove) <= Mathf.Abs(targetOffset.y + this.desiredHeightAboveTarget)))
 						{
-							yMove = targetOffset.y;
+							yMove = targetOffset.y + this.desiredHeightAboveTarget;
 						}
 						;
 						moveDir.y = yMove;

@@ -27,7 +27,7 @@ public class KittenAnimations : MonoBehaviour {
     }
 
     public virtual void Update() {
-        if (Time.time - lastBlinkTime > timeToNextBlink) {
+        if (kittenAnims && Time.time - lastBlinkTime > timeToNextBlink) {
             kittenAnims.Play(blinkAnimName);
             lastBlinkTime = Time.time;
             RefreshTimeToNextBlink();
@@ -42,6 +42,7 @@ public class KittenAnimations : MonoBehaviour {
     }
 
     public virtual void TookDamage() {
-        kittenAnims.Play(damagedAnimName);
+        if (kittenAnims)
+            kittenAnims.Play(damagedAnimName);
     }
 }

@@ -68,10 +68,10 @@ public class ModelSquisher : MonoBehaviour
 				// default x of 1 with squishedSize 0.5 gives 1 - 0.5 * 0.5 = 0.75.
 				float t = duration / timeToSquish;
 				if (squishAxis == SquishAxis.x) {
-					float xChange = (defaultLocalScale.x - t * (defaultLocalScale.x - squishedSize));
+					float xChange = (defaultLocalScale.x - t * (defaultLocalScale.x - xSquishLocalScale.x));
 					newScale.x = xChange;
 				} else {
-					float yChange = (defaultLocalScale.y - t * (defaultLocalScale.y - squishedSize));
+					float yChange = (defaultLocalScale.y - t * (defaultLocalScale.y - ySquishLocalScale.y));
 					newScale.y = yChange;
 				}
 				squishedModel.transform.localScale = newScale;
@@ -88,10 +88,10 @@ public class ModelSquisher : MonoBehaviour
 				if (squishAxis == SquishAxis.x) {
 					// The shrink shrinks as t grows: with squishedSize 0.5 and t 0.5, a default x
 					// of 1 becomes 1 - 0.5 * 0.5 = 0.75, and it reaches 1 at t = 1.
-					float xChange = (defaultLocalScale.x - (1 - t) * (1 - squishedSize));
+					float xChange = (defaultLocalScale.x - (1 - t) * (defaultLocalScale.x - xSquishLocalScale.x));
 					newScale.x = xChange;
 				} else {
-					float yChange = (defaultLocalScale.y - (1 - t) * (1 - squishedSize));
+					float yChange = (defaultLocalScale.y - (1 - t) * (defaultLocalScale.y - ySquishLocalScale.y));
 					newScale.y = yChange;
 				}
 				squishedModel.transform.localScale = newScale;

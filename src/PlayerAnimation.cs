@@ -205,7 +205,9 @@ public class PlayerAnimation : MonoBehaviour
 
 	virtual public void DidDie ()
 	{
-		// Stopping with no name halts every layer, including the face and arms.
+		// Stopping with no name halts every layer, including the face and arms; the death
+		// animation then plays over every bone.
 		playerAnim.Stop ();
+		playerAnim.Play (deadAnimName);
 	}
 }

@@ -189,6 +189,8 @@ public class PlayerController : MonoBehaviour
 			if (Input.GetKey(KeyCode.Space) || Input.GetAxisRaw("Vertical") > 0){
 				if (Time.time - lastJumpPlay > 0.2f) {
 					lastJumpPlay = Time.time;
+					audioSrc.clip = jumpSound;
+					audioSrc.Play();
 				}
 				airYSpeed = jumpSpeed;
 				playerAnims.StartCoroutine(playerAnims.DidJump());

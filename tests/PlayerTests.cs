@@ -87,6 +87,7 @@ public class PlayerTests
 		play.Frames(3);
 		Assert.False(Play.Get("kitten0"));
 		Assert.Equal(0.1f, Play.Get("player").transform.localScale.x);
+		Assert.True(Anims.IsPlaying("dead"));
 		play.Frames(80);
 		Assert.Contains("You died.", GUI.drawn);
 	}

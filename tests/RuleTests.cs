@@ -59,6 +59,27 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void SquishOfAModelScaledUnevenlyRunsBetweenItsOwnSizes()
+	{
+		var play = new Play("level1");
+		play.Frames(130);
+		ModelSquisher squisher = Play.Get<ModelSquisher>("kitten1");
+		Play.Get("kitten1 model").transform.localScale = new Vector3(2, 1, 1);
+		squisher.Start();
+		squisher.StartSquishFromPosition(Play.At("kitten1") + new Vector3(3, 1, 0));
+		play.Frames(5);
+		Assert.Equal(1.5f, Scale(1).x, 3);
+		play.Frames(10);
+		squisher.StartUnsquish();
+		play.Frames(1);
+		Assert.Equal(1.1f, Scale(1).x, 3);
+		play.Frames(15);
+		squisher.StartSquishFromPosition(Play.At("kitten1") + new Vector3(0, 3, 0));
+		play.Frames(5);
+		Assert.Equal(0.75f, Scale(1).y, 3);
+	}
+
+	[Fact]
 	public void EquallyNearKittensLeaveTheFirstFoundHighlighted()
 	{
 		var play = new Play("level1");
@@ -149,6 +170,10 @@ public class RuleTests
 		play.Frames(100);
 		Assert.True(Play.At("flyer").x < 29);
 		Assert.InRange(Play.At("flyer").y, 5, 7);
+		// Just above the player, a step longer than the gap to its height still climbs.
+		Play.Move("flyer", new Vector3(21, 3, 0));
+		play.Frames(10);
+		Assert.True(Play.At("flyer").y > 3);
 	}
 
 	[Fact]
