@@ -34,12 +34,8 @@ public class Button : MonoBehaviour
 				this.audioSource.Play();
 				this.isActive = true;
 				this.buttonRenderer.material.color = this.activatedColor;
-				int i = 0;
-				TriggeredMover[] tempArray1 = this.triggeredMovers;
-				int tlen1 = tempArray1.Length;
-				for (; (i < tlen1); ++i)
+				foreach (TriggeredMover currentMover in this.triggeredMovers)
 				{
-					TriggeredMover currentMover = tempArray1[i];
 					// Each mover's coroutine runs on the mover itself, not on the button.
 					currentMover.StartCoroutine(currentMover.TriggerMover());
 				}

@@ -29,11 +29,8 @@ public class EnemyCounterDoor : MonoBehaviour
 		this.openHeight = (this.transform.position.y - this.doorHeight);
 		this.enemiesRemaining = this.enemiesToWatch.Length;
 		this.enemyCountText.text = RuntimeServices.op_Addition(string.Empty, this.enemiesRemaining);
-		EnemyDeathNotifier[] tempArray1 = this.enemiesToWatch;
-		int tlen1 = tempArray1.Length;
-		for (int i = 0; (i < tlen1); ++i)
+		foreach (EnemyDeathNotifier curNotifier in this.enemiesToWatch)
 		{
-			EnemyDeathNotifier curNotifier = tempArray1[i];
 			// Each notifier needs this link, or its enemy's death is not counted.
 			curNotifier.notifiedDoor = this;
 		}
@@ -47,9 +44,9 @@ public class EnemyCounterDoor : MonoBehaviour
 			if (((transform.position).y > this.openHeight))
 			{
 				float nextYPos = ((transform.position).y - (this.doorSpeed * Time.deltaTime));
-				Vector3 tempPos3 = transform.position;
-				tempPos3.y = nextYPos;
-				transform.position = tempPos3;
+				Vector3 tempPos = transform.position;
+				tempPos.y = nextYPos;
+				transform.position = tempPos;
 			}
 			else
 			{

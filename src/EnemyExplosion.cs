@@ -18,12 +18,8 @@ public class EnemyExplosion : MonoBehaviour
 		this.audioSource.Play();
 		// Gathers all colliders within explosionRadius around the blast centre.
 		Collider[] colliders = Physics.OverlapSphere(transform.position, this.explosionRadius);
-		int i = 0;
-		Collider[] tempArray1 = colliders;
-		int tlen1 = tempArray1.Length;
-		for (; (i < tlen1); ++i)
+		foreach (Collider collider in colliders)
 		{
-			Collider collider = tempArray1[i];
 			// Damage is applied per collider, so an object with two colliders in range is hit
 			// twice.
 			PlayerTeamDamageable damageTarget = ((PlayerTeamDamageable)(collider.gameObject.GetComponent(typeof(PlayerTeamDamageable))));

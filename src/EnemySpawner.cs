@@ -20,11 +20,8 @@ public class EnemySpawner : MonoBehaviour
 	public virtual void Start()
 	{
 		this.audioSource = ((AudioSource)(this.GetComponent(typeof(AudioSource))));
-		GameObject[] tempArray2 = this.enemiesToSpawn;
-		int tlen2 = tempArray2.Length;
-		for (int i = 0; (i < tlen2); ++i)
+		foreach (GameObject enemy in this.enemiesToSpawn)
 		{
-			GameObject enemy = tempArray2[i];
 			// Each enemy is lifted by spawnOffset (500 units up by default) so it stays out of
 			// play until spawned.
 			enemy.transform.position = (enemy.transform.position + this.spawnOffset);
@@ -58,12 +55,8 @@ public class EnemySpawner : MonoBehaviour
 	public virtual void SpawnEnemies()
 	{
 		this.audioSource.Play();
-		GameObject[] tempArray1 = this.enemiesToSpawn;
-		int tlen1 = tempArray1.Length;
-		int i = 0;
-		for (; (i < tlen1); ++i)
+		foreach (GameObject enemy in this.enemiesToSpawn)
 		{
-			GameObject enemy = tempArray1[i];
 			// Subtracting the same offset returns each enemy to its placed position.
 			enemy.transform.position = (enemy.transform.position - this.spawnOffset);
 			// SendMessage calls Spawn on every component of the enemy that defines it.

@@ -25,13 +25,9 @@ public class EnemyTargeting : MonoBehaviour
 		{
 			this.lastTargetSearchTime = Time.time;
 			Collider[] searchedObjects = Physics.OverlapSphere(transform.position, this.targetSearchRadius);
-			int i = 0;
-			Collider[] tempArray1 = searchedObjects;
-			int tlen1 = tempArray1.Length;
 			// If several colliders belong to player objects, the last one found wins.
-			for (; (i < tlen1); ++i)
+			foreach (Collider searchedCol in searchedObjects)
 			{
-				Collider searchedCol = tempArray1[i];
 				PlayerController possiblePlayer = ((PlayerController)(searchedCol.gameObject.GetComponent(typeof(PlayerController))));
 				if (possiblePlayer)
 				{

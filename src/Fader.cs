@@ -65,19 +65,14 @@ public class Fader : MonoBehaviour
 				this.isFadingOut = false;
 			}
 			// The in-progress and the final opacity are both written.
+			foreach (Renderer curRend in this.fadableRenderers)
 			{
-				Renderer[] tempArray1 = this.fadableRenderers;
-				int tlen1 = tempArray1.Length;
-				for (int i = 0; (i < tlen1); ++i)
-				{
-					Renderer curRend = tempArray1[i];
-					// Keeps the material's current RGB and replaces only its alpha.
-					Color originalColor = curRend.material.color;
-					// Alpha is opacity times maxOpacity: halfway through a fade-in with maxOpacity
-					// 0.25 gives 0.125.
-					Color newColor = new Color(originalColor.r, originalColor.g, originalColor.b, (intendedOpacity * this.maxOpacity));
-					curRend.material.color = newColor;
-				}
+				// Keeps the material's current RGB and replaces only its alpha.
+				Color originalColor = curRend.material.color;
+				// Alpha is opacity times maxOpacity: halfway through a fade-in with maxOpacity
+				// 0.25 gives 0.125.
+				Color newColor = new Color(originalColor.r, originalColor.g, originalColor.b, (intendedOpacity * this.maxOpacity));
+				curRend.material.color = newColor;
 			}
 		}
 	}

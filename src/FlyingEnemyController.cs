@@ -72,8 +72,7 @@ public class FlyingEnemyController : MonoBehaviour
 			return;
 		}
 		Vector3 tempPos = transform.position;
-		int num = 0;
-		tempPos.z = num;
+		tempPos.z = 0;
 		transform.position = tempPos;
 		// The move goal is refreshed only every timeBetweenThinks seconds, so movement lags the
 		// target.
@@ -127,10 +126,9 @@ public class FlyingEnemyController : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		FlyingEnemyController self_ = this;
-		if (self_.shouldMoveTowardTarget)
+		if (this.shouldMoveTowardTarget)
 		{
-			self_.MoveTowardLastKnownTargetPosition();
+			this.MoveTowardLastKnownTargetPosition();
 		}
 	}
 

@@ -311,12 +311,7 @@ public class Kitten : MonoBehaviour {
     /// Grounded means resting directly on static Ground or being supported by a grounded neighbour.
     /// </summary>
     public virtual bool IsGrounded() {
-        bool r;
-        r = isOnGround;
-        if (!r) {
-            r = isOnGroundedKitten;
-        }
-        return r;
+        return isOnGround || isOnGroundedKitten;
     }
 
     public virtual bool WasGrounded() {
@@ -454,7 +449,7 @@ public class Kitten : MonoBehaviour {
         // Length - 1.
         int theMax = catSounds.Length - 1;
         Random.seed = GameManager.Singleton().RandomSeed();
-        int theIndex = (int)Random.Range(0, theMax + 1);
+        int theIndex = Random.Range(0, theMax + 1);
         if (theIndex > theMax) {
             theIndex = theMax;
         }
