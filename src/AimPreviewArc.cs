@@ -89,7 +89,6 @@ public class AimPreviewArc : MonoBehaviour
 					{
 						effectOfWeight = (1.0f + ((this.kittenWeight - 1.0f) * this.kittenWeightEffectFactor));
 					}
-					;
 					// Worked example for dot 0 (t = 0.1), velocity (10, 5), gravityFactor 20 and
 					// weight effect 1: y = 0.5 - 0.1 = 0.4, and x starts at 1.
 					float yPos = ((aVelocity.y * time) - ((((0.5f * this.gravityFactor) * time) * time) * effectOfWeight));
@@ -101,7 +100,6 @@ public class AimPreviewArc : MonoBehaviour
 					{
 						normX = 0.2f;
 					}
-					;
 					float dragOffset = ((((0.5f * this.dragFactor) * normX) * time) * time);
 					// For positive x, drag pulls x back toward zero only while x still exceeds the
 					// drag; for zero or negative x, the drag is added only while x lies below its
@@ -112,7 +110,6 @@ public class AimPreviewArc : MonoBehaviour
 						{
 							xPos = (xPos - dragOffset);
 						}
-						;
 					}
 					else
 					{
@@ -120,9 +117,7 @@ public class AimPreviewArc : MonoBehaviour
 						{
 							xPos = (xPos + dragOffset);
 						}
-						;
 					}
-					;
 					Vector3 nextDotPos = (new Vector3(xPos, yPos, 0) + this.startingTransform.position);
 					this.aimDots[i].transform.position = nextDotPos;
 				}

@@ -38,7 +38,6 @@ public class BackAndForthMover : MonoBehaviour
 			this.lastPos = tempPos;
 			this.pauseStartTime = Time.time;
 		}
-		;
 		if ((Time.time - this.pauseStartTime) >= this.pauseLength)
 		{
 			Vector3 moveDir = (this.goalPos - currentPos);
@@ -52,7 +51,6 @@ public class BackAndForthMover : MonoBehaviour
 			{
 				currentPos = (currentPos + moveDirForFrame);
 			}
-			;
 			this.transform.position = currentPos;
 		}
 	}

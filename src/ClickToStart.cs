@@ -32,6 +32,5 @@ public class ClickToStart : MonoBehaviour
 				GameManager.Singleton().LoadLevel("levelPicker");
 			}
 		}
-		;
 	}
 }

@@ -52,7 +52,6 @@ public class EnemyCounterDoor : MonoBehaviour
 			{
 				Destroy(this.gameObject);
 			}
-			;
 		}
 	}
 

@@ -45,7 +45,6 @@ public class Fader : MonoBehaviour
 			{
 				intendedOpacity = (1f - timePercentage);
 			}
-			;
 			// Once progress reaches 1, the fade ends and the finished flag for its direction is
 			// set.
 			if (!(timePercentage < 1))
@@ -60,7 +59,6 @@ public class Fader : MonoBehaviour
 					this.isFadedOut = true;
 					intendedOpacity = 0f;
 				}
-				;
 				this.isFadingIn = false;
 				this.isFadingOut = false;
 			}

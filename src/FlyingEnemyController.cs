@@ -93,7 +93,6 @@ public class FlyingEnemyController : MonoBehaviour
 				this.enemyAnims.PlayAttackAnim();
 				this.didPlayAttackAnim = true;
 			}
-			;
 			if (!((Time.time - this.lastBombTime) <= this.timeBetweenBombs))
 			{
 				this.lastBombTime = Time.time;
@@ -103,7 +102,6 @@ public class FlyingEnemyController : MonoBehaviour
 				GameObject.Instantiate(this.bombSpawnEffect, this.bombingTransform.position, this.bombingTransform.rotation);
 				GameObject.Instantiate(this.bombObject, this.bombingTransform.position, this.bombingTransform.rotation);
 			}
-			;
 			// After each bomb, the enemy holds off moving for timeBetweenThinks seconds.
 			if (!((Time.time - this.lastBombTime) <= this.timeBetweenThinks))
 			{
@@ -116,7 +114,6 @@ public class FlyingEnemyController : MonoBehaviour
 			{
 				dirToTarget.y = -5;
 			}
-			;
 			dirToTarget = dirToTarget.normalized;
 			// z is set after normalising, so the look direction always has a -1 depth part.
 			dirToTarget.z = -1;
@@ -161,9 +158,7 @@ public class FlyingEnemyController : MonoBehaviour
 						this.currentXMoveDir = -1;
 					}
 				}
-				;
 			}
-			;
 			Vector3 moveDir = new Vector3((this.currentXMoveDir * this.speed), 0, 0);
 				if ((targetOffset.y != -(this.desiredHeightAboveTarget)))
 				{
@@ -177,7 +172,6 @@ public class FlyingEnemyController : MonoBehaviour
 						shouldFlyTowardTargetY = true;
 					}
 				}
-				;
 				if (!shouldFlyTowardTargetY)
 					{
 						float yMoveDir = 0;
@@ -191,7 +185,6 @@ public class FlyingEnemyController : MonoBehaviour
 						{
 							yMoveDir = -1;
 						}
-						;
 						float yMove = (yMoveDir * this.speed);
 						// If speed exceeds the remaining gap to the desired height, the move uses the
 						// gap itself.
@@ -199,11 +192,9 @@ public class FlyingEnemyController : MonoBehaviour
 						{
 							yMove = targetOffset.y + this.desiredHeightAboveTarget;
 						}
-						;
 						moveDir.y = yMove;
 					}
 				}
-				;
 			this.rigidbody.velocity = moveDir;
 		}
 	}
