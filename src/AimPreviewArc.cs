@@ -75,7 +75,7 @@ public class AimPreviewArc : MonoBehaviour
 		{
 			// Redraws only when the velocity or this object's position has moved at least 0.1
 			// since the last redraw.
-			if (!(!(Vector3.Distance(aVelocity, this.lastUpdateVelocity) >= 0.1f) && !(Vector3.Distance(this.transform.position, this.lastUpdatePosition) >= 0.1f)))
+			if (Vector3.Distance(aVelocity, this.lastUpdateVelocity) >= 0.1f || Vector3.Distance(this.transform.position, this.lastUpdatePosition) >= 0.1f)
 			{
 				this.lastUpdateVelocity = aVelocity;
 				this.lastUpdatePosition = this.transform.position;
@@ -85,7 +85,7 @@ public class AimPreviewArc : MonoBehaviour
 					float effectOfWeight = 1.0f;
 					// A mass above 1 steepens the fall: mass 1.5 with factor 2 gives 1 + 0.5 * 2 =
 					// 2, which doubles the gravity term.
-					if (!(this.kittenWeight <= 1.0f))
+					if (this.kittenWeight > 1.0f)
 					{
 						effectOfWeight = (1.0f + ((this.kittenWeight - 1.0f) * this.kittenWeightEffectFactor));
 					}
@@ -96,7 +96,7 @@ public class AimPreviewArc : MonoBehaviour
 					float normX = aVelocity.normalized.x;
 					// normX is floored at 0.2, so the drag term stays positive even for leftward
 					// or straight-up throws.
-					if (!(normX >= 0.2f))
+					if (normX < 0.2f)
 					{
 						normX = 0.2f;
 					}
@@ -104,16 +104,16 @@ public class AimPreviewArc : MonoBehaviour
 					// For positive x, drag pulls x back toward zero only while x still exceeds the
 					// drag; for zero or negative x, the drag is added only while x lies below its
 					// negative.
-					if (!(xPos <= 0))
+					if (xPos > 0)
 					{
-						if (!(xPos <= dragOffset))
+						if (xPos > dragOffset)
 						{
 							xPos = (xPos - dragOffset);
 						}
 					}
 					else
 					{
-						if (!(xPos >= -dragOffset))
+						if (xPos < -dragOffset)
 						{
 							xPos = (xPos + dragOffset);
 						}

@@ -43,7 +43,7 @@ public class BackAndForthMover : MonoBehaviour
 			Vector3 moveDir = (this.goalPos - currentPos);
 			Vector3 moveDirForFrame = ((moveDir.normalized * this.moveSpeed) * Time.deltaTime);
 			// When one frame's step would pass the goal, the object lands exactly on it instead.
-			if (!(moveDirForFrame.magnitude <= moveDir.magnitude))
+			if (moveDirForFrame.magnitude > moveDir.magnitude)
 			{
 				currentPos = this.goalPos;
 			}

@@ -21,7 +21,7 @@ public class EnemyTargeting : MonoBehaviour
 	{
 		// A search runs only while there is no target and secsBetweenTargetSearches has passed
 		// since the last one.
-		if ((!targetObject && !((Time.time - lastTargetSearchTime) <= this.secsBetweenTargetSearches)))
+		if (!targetObject && (Time.time - lastTargetSearchTime) > this.secsBetweenTargetSearches)
 		{
 			this.lastTargetSearchTime = Time.time;
 			Collider[] searchedObjects = Physics.OverlapSphere(transform.position, this.targetSearchRadius);

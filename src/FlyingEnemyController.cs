@@ -76,7 +76,7 @@ public class FlyingEnemyController : MonoBehaviour
 		transform.position = tempPos;
 		// The move goal is refreshed only every timeBetweenThinks seconds, so movement lags the
 		// target.
-		if (!((Time.time - this.lastThinkTime) <= this.timeBetweenThinks))
+		if ((Time.time - this.lastThinkTime) > this.timeBetweenThinks)
 		{
 			this.lastThinkTime = Time.time;
 			if (this.targeting.targetObject)
@@ -88,12 +88,12 @@ public class FlyingEnemyController : MonoBehaviour
 		{
 			// The attack animation leads the bomb by one second: with timeBetweenBombs 3, it
 			// starts 2 s after the last bomb.
-			if ((!this.didPlayAttackAnim && !((Time.time - this.lastBombTime) <= (this.timeBetweenBombs - 1))))
+			if (!this.didPlayAttackAnim && (Time.time - this.lastBombTime) > (this.timeBetweenBombs - 1))
 			{
 				this.enemyAnims.PlayAttackAnim();
 				this.didPlayAttackAnim = true;
 			}
-			if (!((Time.time - this.lastBombTime) <= this.timeBetweenBombs))
+			if ((Time.time - this.lastBombTime) > this.timeBetweenBombs)
 			{
 				this.lastBombTime = Time.time;
 				this.didPlayAttackAnim = false;
@@ -103,14 +103,14 @@ public class FlyingEnemyController : MonoBehaviour
 				GameObject.Instantiate(this.bombObject, this.bombingTransform.position, this.bombingTransform.rotation);
 			}
 			// After each bomb, the enemy holds off moving for timeBetweenThinks seconds.
-			if (!((Time.time - this.lastBombTime) <= this.timeBetweenThinks))
+			if ((Time.time - this.lastBombTime) > this.timeBetweenThinks)
 			{
 				this.shouldMoveTowardTarget = true;
 			}
 			Vector3 dirToTarget = (this.targeting.targetObject.transform.position - this.transform.position);
 			// The aim's vertical part is clamped to -5 before normalising, which limits how far
 			// down the model tilts.
-			if (!(dirToTarget.y >= -5))
+			if (dirToTarget.y < -5)
 			{
 				dirToTarget.y = -5;
 			}
@@ -145,15 +145,15 @@ public class FlyingEnemyController : MonoBehaviour
 			// The horizontal direction flips only once the target is more than maxXDistFromTarget
 			// away on the other side. With a limit of 10, an offset of 12 while moving left turns
 			// the enemy right; an offset of 5 keeps its course.
-			if (!(Mathf.Abs(targetOffset.x) <= this.maxXDistFromTarget))
+			if (Mathf.Abs(targetOffset.x) > this.maxXDistFromTarget)
 			{
-				if ((!(targetOffset.x <= 0) && !(this.currentXMoveDir >= 0)))
+				if (targetOffset.x > 0 && this.currentXMoveDir < 0)
 				{
 					this.currentXMoveDir = 1;
 				}
 				else
 				{
-					if ((!(targetOffset.x >= 0) && !(this.currentXMoveDir <= 0)))
+					if (targetOffset.x < 0 && this.currentXMoveDir > 0)
 					{
 						this.currentXMoveDir = -1;
 					}
@@ -165,9 +165,9 @@ public class FlyingEnemyController : MonoBehaviour
 				bool shouldFlyTowardTargetY = false;
 				// The flag is set when the enemy is above the target and within 1 unit of the
 				// desired height; vertical movement is then skipped.
-				if (!(targetOffset.y >= 0))
+				if (targetOffset.y < 0)
 				{
-					if (!(Mathf.Abs((Mathf.Abs(targetOffset.y) - Mathf.Abs(this.desiredHeightAboveTarget))) >= 1))
+					if (Mathf.Abs((Mathf.Abs(targetOffset.y) - Mathf.Abs(this.desiredHeightAboveTarget))) < 1)
 					{
 						shouldFlyTowardTargetY = true;
 					}
@@ -177,7 +177,7 @@ public class FlyingEnemyController : MonoBehaviour
 						float yMoveDir = 0;
 						// Climbs when less than the desired height above the target and descends
 						// otherwise. Example: desired 20, offset -15 gives a climb at full speed.
-						if (!(targetOffset.y <= -(this.desiredHeightAboveTarget)))
+						if (targetOffset.y > -(this.desiredHeightAboveTarget))
 						{
 							yMoveDir = 1;
 						}
@@ -188,7 +188,7 @@ public class FlyingEnemyController : MonoBehaviour
 						float yMove = (yMoveDir * this.speed);
 						// If speed exceeds the remaining gap to the desired height, the move uses the
 						// gap itself.
-						if (!(Mathf.Abs(yMove) <= Mathf.Abs(targetOffset.y + this.desiredHeightAboveTarget)))
+						if (Mathf.Abs(yMove) > Mathf.Abs(targetOffset.y + this.desiredHeightAboveTarget))
 						{
 							yMove = targetOffset.y + this.desiredHeightAboveTarget;
 						}

@@ -21,7 +21,7 @@ public class TankEnemyController : MonoBehaviour
 	public virtual void TakeDamage( int aDamage )
 	{
 		this.currentHealth -= aDamage;
-		if (!(this.currentHealth > 0))
+		if (this.currentHealth <= 0)
 		{
 			this.Die();
 		}

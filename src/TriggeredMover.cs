@@ -22,7 +22,7 @@ public class TriggeredMover : MonoBehaviour
 			Vector3 moveDirForFrame = ((moveDir.normalized * this.moveSpeed) * Time.deltaTime);
 			// When one frame's step would reach or pass the goal, the object lands exactly on it and
 			// stops.
-			if (!((this.moveSpeed * Time.deltaTime) < moveDir.magnitude))
+			if ((this.moveSpeed * Time.deltaTime) >= moveDir.magnitude)
 			{
 				this.transform.position = goalPos;
 				yield break;
