@@ -162,17 +162,17 @@ public class FlyingEnemyController : MonoBehaviour
 			Vector3 moveDir = new Vector3((this.currentXMoveDir * this.speed), 0, 0);
 				if ((targetOffset.y != -(this.desiredHeightAboveTarget)))
 				{
-				bool shouldFlyTowardTargetY = false;
+				bool isNearDesiredHeight = false;
 				// The flag is set when the enemy is above the target and within 1 unit of the
 				// desired height; vertical movement is then skipped.
 				if (targetOffset.y < 0)
 				{
 					if (Mathf.Abs((Mathf.Abs(targetOffset.y) - Mathf.Abs(this.desiredHeightAboveTarget))) < 1)
 					{
-						shouldFlyTowardTargetY = true;
+						isNearDesiredHeight = true;
 					}
 				}
-				if (!shouldFlyTowardTargetY)
+				if (!isNearDesiredHeight)
 					{
 						float yMoveDir = 0;
 						// Climbs when less than the desired height above the target and descends
