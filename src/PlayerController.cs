@@ -223,7 +223,7 @@ public class PlayerController : MonoBehaviour
 		// Radians from chest to cursor in (-π, π], converted to degrees; for example, a cursor
 		// straight above the chest gives 90.
 		float th = Mathf.Atan2(diffY, diffX);   // Angle.
-		float degreesTh = th * 57.29578f;  // Degrees.
+		float degreesTh = th * Mathf.Rad2Deg;  // Degrees.
 		// Set Blend in animation.
 		playerAnims.SetLookDegreesAngle(degreesTh);
 		
