@@ -156,7 +156,7 @@ public class RuleTests
 		for (int i = 0; i < 3; i++) note.SendDeathNote();
 		Assert.Equal("-1", Play.Get<TextMesh>("door count").text);
 		play.Frames(60);
-		Assert.Single(play.output.ToString().Split('\n').Where(line => line.StartsWith("sound: door rumble")));
+		Assert.Single(play.output.ToString().Split('\n'), line => line.StartsWith("sound: door rumble"));
 	}
 
 	[Fact]
